@@ -1,0 +1,8 @@
+public enum ExcpetionType
+{
+    /// <summary>
+    /// Members are numbered from zero in order; reordering changes any stored values.
+    /// </summary>
+    MethodNotImplemented,
+    UnsopportedInputType   
+}
