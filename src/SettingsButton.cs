@@ -531,7 +531,7 @@ public class SettingsButton : MonoBehaviour, IPointerClickHandler {
 		stageCanvas.isChanged = false;
 
 		for (int i = 0; i < games.Length; i++) {
-			if (AppContext.gameMode == AppContext.GameMode.Coloring) {
+			if (AppContext.gameMode == GameModeEvent.Mode.Coloring) {
 				// The ".png" suffix matches what SaveThumbnailImageSync appends to its path.
 				path = Application.persistentDataPath + "/coloring/" + GameHelper.gameData.ThumbnailName.Coloring + "_" + i + ".png";
 			} else {

@@ -377,9 +377,8 @@ public class StageCanvasController : MonoBehaviour
 
         try {
             using (FileStream SourceStream = File.Create(path + "." + type)) {
-                // The stream is disposed right after BeginWrite returns, so the write relies on
-                // the data being flushed on close.
-                SourceStream.BeginWrite(imageToSave, 0, imageToSave.Length, callback, SourceStream);
+                // The write is ended before the stream is disposed, so the file holds the whole image.
+                SourceStream.EndWrite(SourceStream.BeginWrite(imageToSave, 0, imageToSave.Length, callback, SourceStream));
             }
         } catch (Exception e) {
             Console.WriteLine(e.ToString());

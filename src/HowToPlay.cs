@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class HowToPlay : MonoBehaviour
+{
+    public void Show()
+    {
+        GetComponent<Canvas>().enabled = true;
+    }
+}

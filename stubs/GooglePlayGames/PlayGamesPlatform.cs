@@ -1,0 +1,30 @@
+// Stand-in for the Google Play Games plug-in's sign-in (GooglePlayGames.PlayGamesPlatform): the
+// calls the scripts make, with sign-in settable by the host and saved games kept as local files.
+using System;
+using GooglePlayGames.BasicApi.SavedGame;
+
+namespace GooglePlayGames
+{
+    public class PlayGamesPlatform
+    {
+        /// <summary>
+        /// Set by the host: when true, every sign-in fails.
+        /// </summary>
+        public static bool SignInFails;
+
+        /// <summary>
+        /// Set by the host: the folder of the saved games; null means "cloud" beside
+        /// Application.persistentDataPath.
+        /// </summary>
+        public static string SavedGamesFolder;
+
+        public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
+
+        public ISavedGameClient SavedGame { get; } = new FileSavedGameClient();
+
+        public void Authenticate(Action<bool> callback)
+        {
+            callback(!SignInFails);
+        }
+    }
+}
