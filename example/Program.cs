@@ -96,13 +96,18 @@ public static class Program
         Make("StageText", complete, 0, 300, 600, 200, typeof(Text));
 
         // Custom palette and colour picker
-        var palette = Make("CustomPaletteButton", null, 540, 200, 120, 120, typeof(CustomPaletteButton));
-        Make("PaletteColor", palette, 0, 0, 100, 100, typeof(ProceduralImage));
-        Make("PaletteLabel", palette, 0, 0, 100, 40, typeof(Text)).GetComponent<Text>().text = "+";
-        palette.GetComponent<PaletteButton>().type = PaletteButton.Type.CustomPalette;
         var picker = Make("ColorPickerCanvas", null, 0, 0, 1080, 1920, typeof(Canvas), typeof(ColorPickerController));
         picker.GetComponent<Canvas>().enabled = false;
-        palette.GetComponent<CustomPaletteButton>().onLongPress.AddListener(picker.GetComponent<ColorPickerController>().Show);
+        // A white and a coloured custom palette button, and a plain palette button
+        var colors = new[] { Color.white, new Color(0.2f, 0.4f, 0.8f), Color.white };
+        for (var i = 0; i < 3; i++)
+        {
+            var palette = Make(new[] { "CustomPaletteButton", "CustomPaletteButton2", "PaletteButton" }[i], null, 340 + i * 200, 200, 120, 120, typeof(CustomPaletteButton));
+            Make(palette.name + "Color", palette, 0, 0, 100, 100, typeof(ProceduralImage)).GetComponent<Image>().color = colors[i];
+            Make(palette.name + "Label", palette, 0, 0, 100, 40, typeof(Text)).GetComponent<Text>().text = "+";
+            palette.GetComponent<PaletteButton>().type = i < 2 ? PaletteButton.Type.CustomPalette : PaletteButton.Type.Palette;
+            palette.GetComponent<CustomPaletteButton>().onLongPress.AddListener(picker.GetComponent<ColorPickerController>().Show);
+        }
         var panel = Make("Panel", picker, 0, 0, 0, 0);
         var fields = new[] { "HField", "SField", "VField" }.Select((f, i) =>
             Make(f, Make("Panel" + (i + 1), panel, 980, 700 - i * 100, 100, 60), 0, 0, 100, 60, typeof(InputField)).GetComponent<InputField>()).ToArray();
@@ -196,6 +201,11 @@ public static class Program
                     return;
             }
             var target = GameObject.Find(words[1]);
+            if (target == null && words[0] == "print" && words[1].Contains("."))
+            {
+                PrintStatic(words[1]);
+                return;
+            }
             if (target == null)
             {
                 Console.WriteLine(words[1] + " is not in the scene");
@@ -325,6 +335,23 @@ public static class Program
         parts.Add("position " + t.position + ", scale " + t.localScale + ", rotation " + t.localEulerAngles.z.ToString("F1", CultureInfo.InvariantCulture));
         if (t is RectTransform r) parts.Add("size " + r.sizeDelta);
         Console.WriteLine(target.name + ": " + string.Join(", ", parts));
+    }
+
+    // `print CLASS.FIELD[.MEMBER...]` prints a static value, in JSON where it is not a plain value.
+    private static void PrintStatic(string path)
+    {
+        var names = path.Split('.');
+        var count = Enumerable.Range(1, names.Length - 1).Last(n => typeof(StageCanvasController).Assembly.GetType(string.Join(".", names.Take(n))) != null);
+        object value = null;
+        var type = FindType(string.Join(".", names.Take(count)));
+        foreach (var name in names.Skip(count))
+        {
+            var member = type.GetMember(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance)[0];
+            value = member is FieldInfo f ? f.GetValue(value) : ((PropertyInfo)member).GetValue(value);
+            type = value?.GetType();
+        }
+        Console.WriteLine(path + " = " + (value == null || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum || value is Color32
+            ? value : Newtonsoft.Json.JsonConvert.SerializeObject(value)));
     }
 
     private static Type FindType(string name)
