@@ -30,13 +30,6 @@ namespace PaintCraftPro.SVGImporter
 
             tex = new Texture2D(Mathf.RoundToInt(w), Mathf.RoundToInt(h));
             tex.filterMode = filterMode;
-            Color[] pixels = new Color[tex.width * tex.height];
-            for (int i = 0; i < pixels.Length; i++)
-            {
-                pixels[i] = Color.white;
-            }
-            tex.SetPixels(pixels);
-            tex.Apply();
         }
 
         private static float Number(string text)

@@ -42,7 +42,6 @@ namespace UnityEngine
         {
             return pixels[Mathf.Clamp(x, 0, width - 1) + Mathf.Clamp(y, 0, height - 1) * width];
         }
-        public void SetPixel(int x, int y, Color color) { pixels[x + y * width] = color; }
         public Color[] GetPixels() { return (Color[])pixels.Clone(); }
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {

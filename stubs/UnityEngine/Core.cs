@@ -24,7 +24,6 @@ namespace UnityEngine
         public override bool Equals(object o) { return ReferenceEquals(this, o); }
         public override int GetHashCode() { return base.GetHashCode(); }
 
-        public static Object Instantiate(Object original) { return Instantiate(original, null, false); }
         public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
         {
             if (original is Component c)
@@ -35,11 +34,11 @@ namespace UnityEngine
             copy.WakeUp();
             return copy;
         }
+
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
             return (T)Instantiate((Object)original, parent, worldPositionStays);
         }
-        public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 
         public static void Destroy(Object obj)
         {
@@ -72,9 +71,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool awoken;
-        private bool active = true;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components) : this(name, true)
         {
             if (components.Contains(typeof(RectTransform))) AddComponent<RectTransform>();
@@ -90,18 +87,11 @@ namespace UnityEngine
         }
 
         public Transform transform { get; private set; }
-        public bool activeSelf { get { return active; } }
         public bool activeInHierarchy
         {
-            get { return active && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+            get { return !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
         public GameObject gameObject { get { return this; } }
-
-        public void SetActive(bool value)
-        {
-            active = value;
-            if (value) WakeUp();
-        }
 
         public static GameObject Find(string name)
         {
@@ -181,7 +171,7 @@ namespace UnityEngine
 
         internal GameObject Clone(Transform parent, string suffix = "(Clone)")
         {
-            var copy = new GameObject(name + suffix, false) { active = active };
+            var copy = new GameObject(name + suffix, false);
             if (transform is RectTransform) copy.AddComponent<RectTransform>();
             foreach (var comp in components.Skip(1)) copy.AddComponent(comp.GetType());
             copy.transform.CopyFrom(transform);
@@ -276,7 +266,6 @@ namespace UnityEngine
             awoken = true;
             Engine.behaviours.Add(this);
             Engine.Call(this, "Awake");
-            if (enabled) Engine.Call(this, "OnEnable");
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -284,12 +273,6 @@ namespace UnityEngine
             var co = new Coroutine(routine, this);
             if (co.Advance()) coroutines.Add(co);
             return co;
-        }
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine == null) return;
-            routine.done = true;
-            coroutines.Remove(routine);
         }
         public void StopAllCoroutines()
         {
@@ -300,8 +283,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) { invokes.Add(new KeyValuePair<string, float>(methodName, Time.time + time)); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.Key == methodName); }
         public void CancelInvoke() { invokes.Clear(); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     /// <summary>
@@ -352,7 +333,6 @@ namespace UnityEngine
             {
                 if (!co.Advance()) routines.Remove(co);
             }
-            foreach (var mb in Live().Where(m => m.started)) Call(mb, "LateUpdate");
             behaviours.RemoveAll(m => m.destroyed);
         }
 
@@ -400,7 +380,6 @@ namespace UnityEngine
     {
         public static int frameCount { get; internal set; }
         public static float deltaTime { get { return 1f / 60f; } }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
         public static float time { get { return frameCount / 60f; } }
     }
 
@@ -435,11 +414,8 @@ namespace UnityEngine
         public static string persistentDataPath = System.IO.Path.GetFullPath("data");
         public static string dataPath = System.AppContext.BaseDirectory;
         public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        public static bool isQuitting;
-
         public static void Quit()
         {
-            isQuitting = true;
             Debug.Log("Application.Quit");
         }
     }
@@ -451,10 +427,9 @@ namespace UnityEngine
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
         public static void LogException(Exception exception)
         {
-            Console.WriteLine(exception.GetType().Name + ": " + exception.Message); if (Environment.GetEnvironmentVariable("DBG") != null) Console.WriteLine(exception.StackTrace);
+            Console.WriteLine(exception.GetType().Name + ": " + exception.Message);
         }
     }
 
     public class HideInInspector : Attribute { }
-    public class SerializeField : Attribute { }
 }

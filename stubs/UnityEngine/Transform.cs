@@ -72,14 +72,8 @@ namespace UnityEngine
             get { return localRotation.eulerAngles; }
             set { localRotation = Quaternion.Euler(value); }
         }
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
 
         public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
-        public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
 
         internal virtual void CopyFrom(Transform other)
         {
@@ -103,32 +97,22 @@ namespace UnityEngine
         public Vector2 sizeDelta;
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
-        public Vector2 anchoredPosition
-        {
-            get { return localPosition; }
-            set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        }
-
         public Rect rect
         {
             get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); }
         }
 
+        // The bottom-left edge; setting it keeps the top-right edge where it is.
         public Vector2 offsetMin
         {
-            get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
-            set { SetEdges(value, offsetMax); }
-        }
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
-            set { SetEdges(offsetMin, value); }
-        }
-
-        private void SetEdges(Vector2 min, Vector2 max)
-        {
-            sizeDelta = max - min;
-            anchoredPosition = min + Vector2.Scale(sizeDelta, pivot);
+            get { return (Vector2)localPosition - Vector2.Scale(sizeDelta, pivot); }
+            set
+            {
+                var max = (Vector2)localPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot);
+                sizeDelta = max - value;
+                var position = value + Vector2.Scale(sizeDelta, pivot);
+                localPosition = new Vector3(position.x, position.y, localPosition.z);
+            }
         }
 
         internal override void CopyFrom(Transform other)
