@@ -70,6 +70,7 @@ public class LaunchAndStageTests : SceneTest
         var red = new Texture2D(2, 2);
         red.SetPixels(Enumerable.Repeat(new Color(1, 0, 0), 4).ToArray());
         File.WriteAllBytes(Path.Combine(data, "custom/custom_3.png"), red.EncodeToPNG());
+        File.WriteAllText(Path.Combine(data, "GameData.json"), File.ReadAllText(Path.Combine(data, "GameData.json")).Replace("\"LastStage\": 0", "\"LastStage\": 3"));
 
         Relaunch();
         Launch();
@@ -80,6 +81,7 @@ public class LaunchAndStageTests : SceneTest
         Assert.Equal(new Color(1, 0, 0), Cards()[3].sprite.texture.GetPixel(1, 1));
         Assert.Same(Cards()[3].sprite, AppContext.thumbnails[3]);
         Assert.Equal(100f, GameObject.Find("StageModeButtonHandler").transform.localPosition.x);
+        Assert.Equal(3, Get<ScrollSnap>("StageScrollView").CurrentIndex);
     }
 
     [Fact]
