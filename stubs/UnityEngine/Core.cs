@@ -26,10 +26,6 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
         {
-            if (original is Component c)
-            {
-                return ((GameObject)Instantiate(c.gameObject, parent, worldPositionStays)).GetComponent(c.GetType());
-            }
             var copy = ((GameObject)original).Clone(parent);
             copy.WakeUp();
             return copy;
@@ -91,17 +87,9 @@ namespace UnityEngine
         {
             get { return !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
-        public GameObject gameObject { get { return this; } }
 
         public static GameObject Find(string name)
         {
-            if (name.Contains("/"))
-            {
-                var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                var root = Engine.objects.FirstOrDefault(o => o.transform.parent == null && o.name == parts[0] && o.activeInHierarchy);
-                var found = root == null ? null : root.transform.Find(parts[1]);
-                return found != null && found.gameObject.activeInHierarchy ? found.gameObject : null;
-            }
             return Engine.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
         }
 
@@ -131,16 +119,9 @@ namespace UnityEngine
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
-        public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive)
+        public T[] GetComponentsInChildren<T>()
         {
-            var list = new List<T>();
-            if (includeInactive || activeInHierarchy)
-            {
-                list.AddRange(components.OfType<T>());
-                foreach (var child in transform.children) list.AddRange(child.gameObject.GetComponentsInChildren<T>(includeInactive));
-            }
-            return list.ToArray();
+            return Tree().SelectMany(go => go.components.OfType<T>()).ToArray();
         }
         public T GetComponentInParent<T>()
         {
@@ -162,7 +143,7 @@ namespace UnityEngine
         internal void WakeUp()
         {
             if (!Engine.awake || !activeInHierarchy) return;
-            foreach (var go in Tree().Where(g => g.activeInHierarchy).ToList())
+            foreach (var go in Tree().ToList())
             {
                 go.awoken = true;
                 foreach (var mb in go.components.OfType<MonoBehaviour>().ToList()) mb.Awaken();
@@ -204,38 +185,25 @@ namespace UnityEngine
 
     public class Coroutine
     {
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal MonoBehaviour owner;
-        internal float resumeAt;
-        internal Coroutine waitFor;
+        private readonly IEnumerator routine;
+        private float resumeAt;
         internal bool done;
 
-        internal Coroutine(IEnumerator routine, MonoBehaviour owner)
+        internal Coroutine(IEnumerator routine)
         {
-            stack.Push(routine);
-            this.owner = owner;
+            this.routine = routine;
         }
 
         // Runs the routine up to its next yield; returns false once it has ended.
         internal bool Advance()
         {
             if (done) return false;
-            if (Time.time < resumeAt || waitFor != null && !waitFor.done) return true;
-            waitFor = null;
+            if (Time.time < resumeAt) return true;
             try
             {
-                while (stack.Count > 0)
+                if (routine.MoveNext())
                 {
-                    var top = stack.Peek();
-                    if (!top.MoveNext())
-                    {
-                        stack.Pop();
-                        continue;
-                    }
-                    var yielded = top.Current;
-                    if (yielded is IEnumerator nested) { stack.Push(nested); continue; }
-                    if (yielded is WaitForSeconds wait) resumeAt = Time.time + wait.seconds;
-                    if (yielded is Coroutine other) waitFor = other;
+                    if (routine.Current is WaitForSeconds wait) resumeAt = Time.time + wait.seconds;
                     return true;
                 }
             }
@@ -270,7 +238,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            var co = new Coroutine(routine, this);
+            var co = new Coroutine(routine);
             if (co.Advance()) coroutines.Add(co);
             return co;
         }
@@ -302,7 +270,7 @@ namespace UnityEngine
             foreach (var go in objects.Where(o => o.transform.parent == null).ToList()) go.WakeUp();
         }
 
-        public static void Run(IEnumerator routine) { routines.Add(new Coroutine(routine, null)); }
+        public static void Run(IEnumerator routine) { routines.Add(new Coroutine(routine)); }
 
         public static void Step()
         {
