@@ -279,7 +279,7 @@ namespace UnityEngine
             {
                 if (mb.started) continue;
                 mb.started = true;
-                if (Call(mb, "Start") is IEnumerator startRoutine) mb.StartCoroutine(startRoutine);
+                Call(mb, "Start");
             }
             foreach (var mb in Live().Where(m => m.started)) Call(mb, "Update");
             foreach (var mb in behaviours.Where(m => m.invokes.Count > 0).ToList())
