@@ -4,7 +4,6 @@ public static class TextureUtils
 {
     public enum ImageFilterMode
     {
-        Nearest,
         Biliner
     }
 
@@ -23,18 +22,11 @@ public static class TextureUtils
             {
                 var fx = (x + 0.5f) * source.width / width - 0.5f;
                 var fy = (y + 0.5f) * source.height / height - 0.5f;
-                if (mode == ImageFilterMode.Nearest)
-                {
-                    colors[x + y * width] = source.GetPixel(Mathf.RoundToInt(fx), Mathf.RoundToInt(fy));
-                }
-                else
-                {
-                    var x0 = Mathf.FloorToInt(fx);
-                    var y0 = Mathf.FloorToInt(fy);
-                    var bottom = Color.Lerp(source.GetPixel(x0, y0), source.GetPixel(x0 + 1, y0), fx - x0);
-                    var top = Color.Lerp(source.GetPixel(x0, y0 + 1), source.GetPixel(x0 + 1, y0 + 1), fx - x0);
-                    colors[x + y * width] = Color.Lerp(bottom, top, fy - y0);
-                }
+                var x0 = Mathf.FloorToInt(fx);
+                var y0 = Mathf.FloorToInt(fy);
+                var bottom = Color.Lerp(source.GetPixel(x0, y0), source.GetPixel(x0 + 1, y0), fx - x0);
+                var top = Color.Lerp(source.GetPixel(x0, y0 + 1), source.GetPixel(x0 + 1, y0 + 1), fx - x0);
+                colors[x + y * width] = Color.Lerp(bottom, top, fy - y0);
             }
         }
         result.SetPixels(colors);

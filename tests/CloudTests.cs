@@ -9,7 +9,7 @@ public class CloudTests : SceneTest
 {
     private string Cloud
     {
-        get { return Path.Combine(data, "cloud", "GameData.json"); }
+        get { return Path.Combine(data, "..", "cloud", "GameData.json"); }
     }
 
     [Fact]
@@ -64,7 +64,7 @@ public class CloudTests : SceneTest
         Assert.Null(GameObject.Find("TmpSVGRenderer(Clone)"));
 
         output = Run("click txt_data_load", "wait 1.5");
-        Assert.True(output.IndexOf("already been loaded") < output.IndexOf("Data has been loaded."));
+        Assert.InRange(output.IndexOf("Toast: Data has already been loaded"), 0, output.IndexOf("Toast: Data has been loaded."));
     }
 
     [Fact]
@@ -72,11 +72,15 @@ public class CloudTests : SceneTest
     {
         Launch();
         Run("click SettingsButton", "click bgm3", "set AppContext.isSandbox true");
+        var local = Saved();
+        local.LastMode = "custom";
+        File.WriteAllText(Path.Combine(data, "GameData.json"), GameDataType.Serialize.ToJson(local));
         var output = Run("click txt_data_load", "wait 1.5");
         Assert.Contains("Toast: Data has been loaded.", output);
         Assert.False(File.Exists(Cloud));
         Assert.True(Saved().Settings.Bgm["bgm3"]);
         Assert.False(Saved().IsLoadCloudData);
+        Assert.Equal("custom", Get<StageCanvasController>("StageCanvas").stageMode);
         Assert.Equal(10, AppContext.thumbnails.Count(t => t.texture.width == 8));
     }
 }

@@ -15,7 +15,7 @@ using Xunit;
 /// </summary>
 public abstract class SceneTest : IDisposable
 {
-    protected readonly string data = Path.Combine(Path.GetTempPath(), "scene-" + Guid.NewGuid().ToString("N"));
+    protected readonly string data = Path.Combine(Path.GetTempPath(), "scene-" + Guid.NewGuid().ToString("N"), "data");
 
     protected SceneTest()
     {
@@ -23,7 +23,6 @@ public abstract class SceneTest : IDisposable
         Application.persistentDataPath = data;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         PlayGamesPlatform.SignInFails = false;
-        PlayGamesPlatform.SavedGamesFolder = Path.Combine(data, "cloud");
         Relaunch();
     }
 
@@ -39,7 +38,7 @@ public abstract class SceneTest : IDisposable
 
     public void Dispose()
     {
-        Directory.Delete(data, true);
+        Directory.Delete(Path.GetDirectoryName(data), true);
     }
 
     /// <summary>

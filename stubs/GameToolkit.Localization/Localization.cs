@@ -1,6 +1,6 @@
-// Stand-in for the GameToolkit.Localization library: Localization.Instance and SetSystemLanguage, which
-// takes the device's language (English on this machine) as the current language.
-using UnityEngine;
+// Stand-in for the GameToolkit.Localization library: Localization.Instance and SetSystemLanguage. The
+// device's language is English here and the game's texts are read by ColoringLuna.Localized, so setting
+// it changes nothing.
 
 namespace GameToolkit.Localization
 {
@@ -8,11 +8,8 @@ namespace GameToolkit.Localization
     {
         public static Localization Instance { get; } = new Localization();
 
-        public SystemLanguage CurrentLanguage { get; private set; }
-
         public void SetSystemLanguage()
         {
-            CurrentLanguage = Application.systemLanguage;
         }
     }
 }

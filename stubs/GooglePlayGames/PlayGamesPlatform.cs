@@ -12,12 +12,6 @@ namespace GooglePlayGames
         /// </summary>
         public static bool SignInFails;
 
-        /// <summary>
-        /// Set by the host: the folder of the saved games; null means "cloud" beside
-        /// Application.persistentDataPath.
-        /// </summary>
-        public static string SavedGamesFolder;
-
         public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
 
         public ISavedGameClient SavedGame { get; } = new FileSavedGameClient();

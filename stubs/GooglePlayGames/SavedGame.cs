@@ -45,8 +45,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
     }
 
     /// <summary>
-    /// Saves are files named after the save in PlayGamesPlatform.SavedGamesFolder. A save that was
-    /// never committed reads as no bytes, as a new save does in the plug-in.
+    /// Saves are files named after the save in the folder "cloud" beside Application.persistentDataPath. A
+    /// save that was never committed reads as no bytes, as a new save does in the plug-in.
     /// </summary>
     public class FileSavedGameClient : ISavedGameClient
     {
@@ -57,8 +57,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
         private static string PathOf(ISavedGameMetadata metadata)
         {
-            var folder = PlayGamesPlatform.SavedGamesFolder ?? Path.Combine(Application.persistentDataPath, "..", "cloud");
-            return Path.Combine(folder, metadata.Filename);
+            return Path.Combine(Application.persistentDataPath, "..", "cloud", metadata.Filename);
         }
 
         public void OpenWithAutomaticConflictResolution(string filename, DataSource source,

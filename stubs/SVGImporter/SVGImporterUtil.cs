@@ -29,7 +29,6 @@ namespace PaintCraftPro.SVGImporter
             }
 
             tex = new Texture2D(Mathf.RoundToInt(w), Mathf.RoundToInt(h));
-            tex.filterMode = filterMode;
         }
 
         private static float Number(string text)

@@ -10,16 +10,13 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        RGB24 = 3,
         RGBA32 = 4,
         ARGB32 = 5
     }
 
     public enum FilterMode
     {
-        Point,
-        Bilinear,
-        Trilinear
+        Bilinear
     }
 
     public class Texture2D : Object
@@ -27,7 +24,6 @@ namespace UnityEngine
         private Color[] pixels;
         public int width { get; private set; }
         public int height { get; private set; }
-        public FilterMode filterMode = FilterMode.Bilinear;
 
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
         public Texture2D(int width, int height)
@@ -42,7 +38,6 @@ namespace UnityEngine
         {
             return pixels[Mathf.Clamp(x, 0, width - 1) + Mathf.Clamp(y, 0, height - 1) * width];
         }
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
         public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
         {
             var block = new Color[blockWidth * blockHeight];
@@ -103,11 +98,10 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture.name };
+            return new Sprite { texture = texture, name = texture.name };
         }
     }
 
@@ -116,8 +110,6 @@ namespace UnityEngine
         public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
         public byte[] bytes { get; internal set; }
     }
-
-    public class ScriptableObject : Object { }
 
     public class Mesh : Object { }
 
@@ -130,7 +122,6 @@ namespace UnityEngine
 
     public class CanvasGroup : Behaviour
     {
-        public float alpha = 1;
         public bool interactable = true;
         public bool blocksRaycasts = true;
     }
@@ -163,7 +154,6 @@ namespace UnityEngine
         {
             { ".png", LoadTexture },
             { ".json", (file, type) => new TextAsset { bytes = File.ReadAllBytes(file) } },
-            { ".txt", (file, type) => new TextAsset { bytes = File.ReadAllBytes(file) } },
             { ".prefab", LoadPrefab },
         };
 

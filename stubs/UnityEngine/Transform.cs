@@ -61,12 +61,6 @@ namespace UnityEngine
             set { localPosition = _parent == null ? value : _parent.worldToLocalMatrix.MultiplyPoint3x4(value); }
         }
 
-        public Quaternion rotation
-        {
-            get { return _parent == null ? localRotation : _parent.rotation * localRotation; }
-            set { localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
-        }
-
         public Vector3 localEulerAngles
         {
             get { return localRotation.eulerAngles; }
