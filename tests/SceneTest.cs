@@ -44,7 +44,7 @@ public abstract class SceneTest : IDisposable
     /// <summary>
     /// Runs the host's commands and returns what they printed.
     /// </summary>
-    protected static string Run(params string[] lines)
+    internal static string Run(params string[] lines)
     {
         var output = new StringWriter();
         var console = Console.Out;

@@ -8,17 +8,11 @@ public class UtilsTests
     [Fact]
     public void CompressCommandPrintsWhatDecompressTurnsBackAndRefusesWhatIsNotBase64Gzip()
     {
-        var output = new System.IO.StringWriter();
-        var console = Console.Out;
-        Console.SetOut(output);
-        Program.Execute("call - CompressUtils Compress hello");
-        var compressed = output.ToString().Split('\n')[1].Trim();
-        Program.Execute("call - CompressUtils DecompressText " + compressed);
-        Program.Execute("call - CompressUtils DecompressText " + Convert.ToBase64String(new byte[] { 1, 2, 3, 4 }));
-        Console.SetOut(console);
-        var lines = output.ToString().Split('\n');
-        Assert.Equal("hello", lines[3].Trim());
-        Assert.StartsWith("InvalidDataException", lines[5]);
+        var compressed = SceneTest.Run("call - CompressUtils Compress hello").Split('\n')[1].Trim();
+        var lines = SceneTest.Run("call - CompressUtils DecompressText " + compressed,
+            "call - CompressUtils DecompressText " + Convert.ToBase64String(new byte[] { 1, 2, 3, 4 })).Split('\n');
+        Assert.Equal("hello", lines[1].Trim());
+        Assert.StartsWith("InvalidDataException", lines[3]);
     }
 
     [Fact]
