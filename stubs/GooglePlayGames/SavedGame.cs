@@ -1,5 +1,5 @@
 // Stand-in for the Google Play Games plug-in's saved games (GooglePlayGames.BasicApi.SavedGame):
-// each save is a file in a folder that the host can set.
+// each save is a file in the folder "cloud" beside the data folder.
 using System;
 using System.IO;
 using UnityEngine;
