@@ -43,6 +43,7 @@ public class ColorBar : MonoBehaviour, IEventReceiver<ColorChangeEvent>, IPointe
         if (e.mode == ColorChangeEvent.Mode.ColorPicker)
         {
             UpdateThumb(-1, e.s, e.v);
+            UpdateBar();
         }
         else if (e.mode == ColorChangeEvent.Mode.ColorBar)
         {

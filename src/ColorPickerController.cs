@@ -150,11 +150,14 @@ public class ColorPickerController : MonoBehaviour, IEventReceiver<ColorChangeEv
     {
         InputField hField = transform.Find("Panel").Find("Panel1").Find("HField").GetComponent<InputField>();
         // Each handler reads its field again rather than using the passed string, and it also
-        // caches the text for ChangeHexField.
+        // caches the text for ChangeHexField. The caches start from the texts already shown.
+        hText = hField.text;
         hField.onValueChanged.AddListener((a) => {OnHValueChange(hField); });
         InputField sField = transform.Find("Panel").Find("Panel2").Find("SField").GetComponent<InputField>();
+        sText = sField.text;
         sField.onValueChanged.AddListener((a) => {OnSValueChange(sField); });
         InputField vField = transform.Find("Panel").Find("Panel3").Find("VField").GetComponent<InputField>();
+        vText = vField.text;
         vField.onValueChanged.AddListener((a) => {OnVValueChange(vField); });
     }
 
@@ -209,12 +212,17 @@ public class ColorPickerController : MonoBehaviour, IEventReceiver<ColorChangeEv
         Debug.Log("hText: " + hText);
         Debug.Log("sText: " + sText);
         Debug.Log("vText: " + vText);
-        // All three cached texts have to parse as integers. Fields that were never set or are
-        // non-numeric make int.Parse throw. Hue is in degrees (180 gives 0.5) and S and V are
-        // percentages (50 gives 0.5).
-        float h = int.Parse(hText) / 360f;
-        float s = int.Parse(sText) / 100f;
-        float v = int.Parse(vText) / 100f;
+        // All three cached texts have to parse as integers; while one does not, the thumbs stay
+        // where they are. Hue is in degrees (180 gives 0.5) and S and V are percentages (50
+        // gives 0.5).
+        int hValue, sValue, vValue;
+        if (!int.TryParse(hText, out hValue) || !int.TryParse(sText, out sValue) || !int.TryParse(vText, out vValue))
+        {
+            return;
+        }
+        float h = hValue / 360f;
+        float s = sValue / 100f;
+        float v = vValue / 100f;
         var col = Color.HSVToRGB(h, s, v);
         var hbar = GameObject.Find("PickerHBar").GetComponent<DraggableHbarContainer>();
         hbar.CalculatePosition(h);
@@ -228,7 +236,9 @@ public class ColorPickerController : MonoBehaviour, IEventReceiver<ColorChangeEv
     {
         // The colour read here stays in use only if the hex text fails to parse.
         Color currentColor = GameObject.Find("SelectedColor").GetComponent<Image>().color;
-        ColorUtility.TryParseHtmlString("#" + text, out currentColor);
+        Color parsedColor;
+        if (ColorUtility.TryParseHtmlString("#" + text, out parsedColor))
+            currentColor = parsedColor;
         
         float h, s, v;
         Color.RGBToHSV(currentColor, out h, out s, out v);

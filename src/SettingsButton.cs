@@ -357,9 +357,7 @@ public class SettingsButton : MonoBehaviour, IPointerClickHandler {
 							GameHelper.WriteCloudData(Application.persistentDataPath + "/" + AppContext.gameDataPath,
 								GameDataType.Serialize.ToJson(GameHelper.gameData), (status, metadata) =>
 								{
-									// This toast is shown for every status the write callback
-									// reports.
-									ToastPlugin.ToastHelper.ShowToast(Localized.GetString("saved"), false);
+									ToastPlugin.ToastHelper.ShowToast(Localized.GetString(status == SavedGameRequestStatus.Success ? "saved" : "please_try_again"), false);
 								});
 						} else {
 							ToastPlugin.ToastHelper.ShowToast(Localized.GetString("please_try_again"), false);
@@ -430,6 +428,7 @@ public class SettingsButton : MonoBehaviour, IPointerClickHandler {
 							if (bytes == null) {
 						// something wrong...
 								ToastPlugin.ToastHelper.ShowToast(Localized.GetString("please_check_the_network_status"), false);
+								_alert.Hide();
 							} else {
 								if (bytes.Length > 0) {
 									string jsonStr = Encoding.UTF8.GetString(bytes);
@@ -457,6 +456,7 @@ public class SettingsButton : MonoBehaviour, IPointerClickHandler {
 									}));
 								} else {
 									ToastPlugin.ToastHelper.ShowToast(Localized.GetString("there_is_no_saved_data"), false);
+									_alert.Hide();
 								}
 							}
 						});
@@ -774,7 +774,7 @@ public class SettingsButton : MonoBehaviour, IPointerClickHandler {
 				float result = 1.0f;
 				if (tweenNode.reverseTween.IsPlaying) {
 					tweenNode.reverseTween.Stop();
-					result = Mathf.Min(tweenNode.tween.Position, result);
+					result = Mathf.Min(tweenNode.reverseTween.Position, result);
 				}
 
 				// If the opposite tween was launched but never moved, the row has not been shown
@@ -799,7 +799,7 @@ public class SettingsButton : MonoBehaviour, IPointerClickHandler {
 				float result = 1.0f;
 				if (tweenNode.tween.IsPlaying) {
 					tweenNode.tween.Stop();
-					result = Mathf.Min(tweenNode.reverseTween.Position, result);
+					result = Mathf.Min(tweenNode.tween.Position, result);
 
 				}
 

@@ -163,6 +163,7 @@ public class StageCanvasController : MonoBehaviour
                 for (var i = 0; i < AppContext.thumbnails.Length; i++) {
                     GameObject gameObject = (GameObject) Instantiate(prefab, content.transform, false);
                     Image img = gameObject.GetComponent<Image>();
+                    gameObject.GetComponent<StageImageButton>().index = i;
                     img.sprite = AppContext.thumbnails[i];
 
                     if (i < 8) {
@@ -203,6 +204,7 @@ public class StageCanvasController : MonoBehaviour
 
                     GameObject gameObject = (GameObject) Instantiate(prefab, content.transform, false);
                     Image img = gameObject.GetComponent<Image>();
+                    gameObject.GetComponent<StageImageButton>().index = i;
                     img.sprite = sprite;
 
                     if (i < 8) {
@@ -265,6 +267,7 @@ public class StageCanvasController : MonoBehaviour
                 }
                 AppContext.thumbnails[i] = img.sprite;
             }
+            callback();
         } else {
             // On the first switch, the sprites that were showing become the cache for the mode
             // being left, and the new mode's sprites are read from disk.
@@ -325,8 +328,6 @@ public class StageCanvasController : MonoBehaviour
                 yield return null;
             }
 
-            // The callback runs only on the disk-loading path; the cached path above never invokes
-            // it, so isChanged is set only by that first switch.
             callback();
         }
     }

@@ -28,6 +28,11 @@ public class CloudTests : SceneTest
         Assert.False(Get<Canvas>("Curtain").enabled);
         Assert.Equal(File.ReadAllText(Path.Combine(data, "GameData.json")), File.ReadAllText(Cloud));
 
+        // The connection drops after the check: the service's failure is reported, not a save.
+        output = Run("click txt_data_save", "wait 0.05", "net off", "wait 0.1", "net on");
+        Assert.Contains("Toast: Please try again.", output);
+        Assert.DoesNotContain("Toast: Saved.", output);
+
         PlayGamesPlatform.SignInFails = true;
         Assert.Contains("Toast: Please try again.", Run("click txt_data_save", "wait 0.2"));
         Assert.False(Get<Canvas>("Curtain").enabled);
@@ -41,7 +46,10 @@ public class CloudTests : SceneTest
         Assert.Contains("Toast: Please check the network status.", Run("click txt_data_load", "wait 0.2"));
         Run("net on");
         Assert.Contains("Toast: There is no saved data.", Run("click txt_data_load", "wait 0.3"));
+        Assert.False(Get<Canvas>("SyncCanvas").enabled);
         Assert.False(Saved().IsLoadCloudData);
+        Assert.Contains("Toast: Please check the network status.", Run("click txt_data_load", "wait 0.05", "net off", "wait 0.1", "net on"));
+        Assert.False(Get<Canvas>("SyncCanvas").enabled);
 
         Run("click txt_data_save", "wait 0.3", "click bgm3", "click StageModeButton", "wait 0.5");
         var png = Path.Combine(data, "custom/custom_4.png");

@@ -106,6 +106,8 @@ public class ColorPickerTests : SceneTest
         Assert.InRange(Field("VField"), 66, 67);
         Assert.Equal(620f, Position("SaturationBarThumb").x, 1);
         Assert.Equal(140 + 800 * (2 / 3f), Position("BrightnessBarThumb").x, 1);
+        Assert.Equal(Color.HSVToRGB(AppContext.currentH, 1, AppContext.currentV), Get<Image>("SaturationBarOverlay").color);
+        Assert.Equal(Color.HSVToRGB(AppContext.currentH, AppContext.currentS, 1), Get<Image>("BrightnessBarOverlay").color);
         Run("drag PickerBorder 2000 -50");
         Assert.Equal(new[] { 100, 0 }, new[] { Field("SField"), Field("VField") });
         Assert.Equal(new Vector2(740, 900), (Vector2)Position("PickerBorderThumb"));
@@ -116,8 +118,12 @@ public class ColorPickerTests : SceneTest
     }
 
     [Fact]
-    public void TypedValuesMoveTheThumbsAndBadInputIsLoggedWithoutStoppingThePicker()
+    public void TypedValuesMoveTheThumbsAndBadInputLeavesThem()
     {
+        // The white slot opens on hue 0, which the hue field already shows.
+        Get<InputField>("HField").text = "0";
+        Run("press CustomPaletteButton 0.2", "wait 0.1", "type SField 50");
+        Assert.Equal(440f, Position("PickerBorderThumb").x, 1);
         Open();
         Run("type HField 90");
         Assert.Equal(1050f, Position("PickerHBarThumb").y, 1);
@@ -128,7 +134,9 @@ public class ColorPickerTests : SceneTest
         Assert.Equal(440f, Position("PickerBorderThumb").x, 1);
 
         Assert.DoesNotContain("hText", Run("type VField"));
-        Assert.Contains("FormatException", Run("type VField abc"));
+        var thumb = Position("PickerBorderThumb");
+        Assert.DoesNotContain("Exception", Run("type VField abc"));
+        Assert.Equal(thumb, Position("PickerBorderThumb"));
         Run("tap PickerBorder 740 1500");
         Assert.Equal(100, Field("SField"));
     }

@@ -80,8 +80,17 @@ public class LaunchAndStageTests : SceneTest
         Assert.Equal(GameModeEvent.Mode.Custom, AppContext.gameMode);
         Assert.Equal(new Color(1, 0, 0), Cards()[3].sprite.texture.GetPixel(1, 1));
         Assert.Same(Cards()[3].sprite, AppContext.thumbnails[3]);
+        Assert.Equal(Enumerable.Range(0, 10), Cards().Select(c => c.GetComponent<StageImageButton>().index));
         Assert.Equal(100f, GameObject.Find("StageModeButtonHandler").transform.localPosition.x);
         Assert.Equal(3, Get<ScrollSnap>("StageScrollView").CurrentIndex);
+
+        // A scene reload in the same run builds the cards from the thumbnails in memory.
+        var thumbnails = AppContext.thumbnails;
+        Relaunch();
+        AppContext.thumbnails = thumbnails;
+        Launch();
+        Assert.Same(thumbnails[3], Cards()[3].sprite);
+        Assert.Equal(Enumerable.Range(0, 10), Cards().Select(c => c.GetComponent<StageImageButton>().index));
     }
 
     [Fact]
@@ -109,6 +118,11 @@ public class LaunchAndStageTests : SceneTest
         Assert.Equal("coloring", Saved().LastMode);
         Assert.Equal(GameModeEvent.Mode.Coloring, AppContext.gameMode);
         Assert.Equal(-100f, GameObject.Find("StageModeButtonHandler").transform.localPosition.x);
+
+        // A later switch from the caches also calls back.
+        var called = false;
+        stage.ChangeMode("custom", () => called = true);
+        Assert.True(called);
     }
 
     [Fact]

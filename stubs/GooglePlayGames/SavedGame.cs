@@ -16,7 +16,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
 {
     public enum SavedGameRequestStatus
     {
-        Success = 1
+        Success = 1,
+        TimeoutError = -1
     }
 
     public enum ConflictResolutionStrategy
@@ -46,7 +47,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
 
     /// <summary>
     /// Saves are files named after the save in the folder "cloud" beside Application.persistentDataPath. A
-    /// save that was never committed reads as no bytes, as a new save does in the plug-in.
+    /// save that was never committed reads as no bytes, as a new save does in the plug-in. Opening a save
+    /// without an internet connection times out.
     /// </summary>
     public class FileSavedGameClient : ISavedGameClient
     {
@@ -63,7 +65,8 @@ namespace GooglePlayGames.BasicApi.SavedGame
         public void OpenWithAutomaticConflictResolution(string filename, DataSource source,
             ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
         {
-            callback(SavedGameRequestStatus.Success, new Metadata { Filename = filename });
+            callback(Application.internetReachability == NetworkReachability.NotReachable
+                ? SavedGameRequestStatus.TimeoutError : SavedGameRequestStatus.Success, new Metadata { Filename = filename });
         }
 
         public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
