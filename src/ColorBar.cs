@@ -47,9 +47,8 @@ public class ColorBar : MonoBehaviour, IEventReceiver<ColorChangeEvent>, IPointe
         }
         else if (e.mode == ColorChangeEvent.Mode.ColorBar)
         {
-            // The output names are out of order (h receives hue into s), and the results are not
-            // used; only UpdateBar acts on this event.
-            Color.RGBToHSV(e.color, out float s, out float v, out float h);
+            // The results are not used; only UpdateBar acts on this event.
+            Color.RGBToHSV(e.color, out float h, out float s, out float v);
             UpdateBar();
         }
         else if (e.mode == ColorChangeEvent.Mode.ColorHBar)

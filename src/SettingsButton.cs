@@ -149,8 +149,8 @@ public class SettingsButton : MonoBehaviour, IPointerClickHandler {
 		});
 
 		// sound, BGM tween
-		float iPosX = 248.0f, iPosY = -1000.0f;
-		float ePosX = 200.0f, ePosY = -1140.0f;
+		float txtInPosX = 248.0f, txtOutPosX = -1000.0f;
+		float lineInPosX = 200.0f, lineOutPosX = -1140.0f;
 		IEasing exponentialEaseOut = new ExponentialEaseOut();
 		IEasing exponentialEaseOutReverse = new ExponentialEaseOut();
 
@@ -158,133 +158,133 @@ public class SettingsButton : MonoBehaviour, IPointerClickHandler {
 		obj = GameObject.Find("txt_sound");
 		// Row 0 gets the longest in-tween (0.94 s) but is paired with out-tween slot 14, the
 		// shortest (1.0 - 0.06 * 15 = 0.1 s), so the order on closing is the reverse of opening.
-		_txtRevealInTweens[0] = XTween.To(obj, XHash.New.AddPosition(iPosX, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealInTweens[0] = XTween.To(obj, XHash.New.AddPosition(txtInPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 1, exponentialEaseOut).SetLock();
-		_txtRevealOutTweens[14] = XTween.To(obj, XHash.New.AddPosition(iPosY, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealOutTweens[14] = XTween.To(obj, XHash.New.AddPosition(txtOutPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 15, exponentialEaseOutReverse).SetLock();
 		_txtRevealTweens[0] = new TweenNode(_txtRevealInTweens[0], _txtRevealOutTweens[14]);
 
 		// horizontal1
 		obj = GameObject.Find("horizontal1");
-		_txtRevealInTweens[1] = XTween.To(obj, XHash.New.AddPosition(ePosX, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealInTweens[1] = XTween.To(obj, XHash.New.AddPosition(lineInPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 2, exponentialEaseOut).SetLock();
-		_txtRevealOutTweens[13] = XTween.To(obj, XHash.New.AddPosition(ePosY, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealOutTweens[13] = XTween.To(obj, XHash.New.AddPosition(lineOutPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 14, exponentialEaseOutReverse).SetLock();
 		_txtRevealTweens[1] = new TweenNode(_txtRevealInTweens[1], _txtRevealOutTweens[13]);
 
 		// bgm1
-		iPosX = 285.0f;
-		iPosY = -960.0f;
+		txtInPosX = 285.0f;
+		txtOutPosX = -960.0f;
 		obj = GameObject.Find("txt_bgm1");
-		_txtRevealInTweens[2] = XTween.To(obj, XHash.New.AddPosition(iPosX, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealInTweens[2] = XTween.To(obj, XHash.New.AddPosition(txtInPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 3, exponentialEaseOut).SetLock();
-		_txtRevealOutTweens[12] = XTween.To(obj, XHash.New.AddPosition(iPosY, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealOutTweens[12] = XTween.To(obj, XHash.New.AddPosition(txtOutPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 13, exponentialEaseOutReverse).SetLock();
 		_txtRevealTweens[2] = new TweenNode(_txtRevealInTweens[2], _txtRevealOutTweens[12]);
 
 		// bgm2
 		obj = GameObject.Find("txt_bgm2");
-		_txtRevealInTweens[3] = XTween.To(obj, XHash.New.AddPosition(iPosX, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealInTweens[3] = XTween.To(obj, XHash.New.AddPosition(txtInPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 4, exponentialEaseOut).SetLock();
-		_txtRevealOutTweens[11] = XTween.To(obj, XHash.New.AddPosition(iPosY, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealOutTweens[11] = XTween.To(obj, XHash.New.AddPosition(txtOutPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 12, exponentialEaseOutReverse).SetLock();
 		_txtRevealTweens[3] = new TweenNode(_txtRevealInTweens[3], _txtRevealOutTweens[11]);
 
 		// bgm3
 		obj = GameObject.Find("txt_bgm3");
-		_txtRevealInTweens[4] = XTween.To(obj, XHash.New.AddPosition(iPosX, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealInTweens[4] = XTween.To(obj, XHash.New.AddPosition(txtInPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 5, exponentialEaseOut).SetLock();
-		_txtRevealOutTweens[10] = XTween.To(obj, XHash.New.AddPosition(iPosY, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealOutTweens[10] = XTween.To(obj, XHash.New.AddPosition(txtOutPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 11, exponentialEaseOutReverse).SetLock();
 		_txtRevealTweens[4] = new TweenNode(_txtRevealInTweens[4], _txtRevealOutTweens[10]);
 
 		// horizontal2
 		obj = GameObject.Find("horizontal2");
-		_txtRevealInTweens[5] = XTween.To(obj, XHash.New.AddPosition(ePosX, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealInTweens[5] = XTween.To(obj, XHash.New.AddPosition(lineInPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 6, exponentialEaseOut).SetLock();
-		_txtRevealOutTweens[9] = XTween.To(obj, XHash.New.AddPosition(ePosY, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealOutTweens[9] = XTween.To(obj, XHash.New.AddPosition(lineOutPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 10, exponentialEaseOutReverse).SetLock();
 		_txtRevealTweens[5] = new TweenNode(_txtRevealInTweens[5], _txtRevealOutTweens[9]);
 
 		// data save
-		iPosX = 285.0f;
-		iPosY = -960.0f;
+		txtInPosX = 285.0f;
+		txtOutPosX = -960.0f;
 		obj = GameObject.Find("txt_data_save");
-		_txtRevealInTweens[6] = XTween.To(obj, XHash.New.AddPosition(iPosX, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealInTweens[6] = XTween.To(obj, XHash.New.AddPosition(txtInPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 7, exponentialEaseOut).SetLock();
-		_txtRevealOutTweens[8] = XTween.To(obj, XHash.New.AddPosition(iPosY, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealOutTweens[8] = XTween.To(obj, XHash.New.AddPosition(txtOutPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 9, exponentialEaseOutReverse).SetLock();
 		_txtRevealTweens[6] = new TweenNode(_txtRevealInTweens[6], _txtRevealOutTweens[8]);
 
 		// horizontal3
 		obj = GameObject.Find("horizontal3");
-		_txtRevealInTweens[7] = XTween.To(obj, XHash.New.AddPosition(ePosX, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealInTweens[7] = XTween.To(obj, XHash.New.AddPosition(lineInPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 8, exponentialEaseOut).SetLock();
 		// Middle row: in and out both use slot 7 and the same 0.52 s duration.
-		_txtRevealOutTweens[7] = XTween.To(obj, XHash.New.AddPosition(ePosY, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealOutTweens[7] = XTween.To(obj, XHash.New.AddPosition(lineOutPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 8, exponentialEaseOutReverse).SetLock();
 		_txtRevealTweens[7] = new TweenNode(_txtRevealInTweens[7], _txtRevealOutTweens[7]);
 
 		// data load
 		obj = GameObject.Find("txt_data_load");
-		_txtRevealInTweens[8] = XTween.To(obj, XHash.New.AddPosition(iPosX, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealInTweens[8] = XTween.To(obj, XHash.New.AddPosition(txtInPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 9, exponentialEaseOut).SetLock();
-		_txtRevealOutTweens[6] = XTween.To(obj, XHash.New.AddPosition(iPosY, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealOutTweens[6] = XTween.To(obj, XHash.New.AddPosition(txtOutPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 7, exponentialEaseOutReverse).SetLock();
 		_txtRevealTweens[8] = new TweenNode(_txtRevealInTweens[8], _txtRevealOutTweens[6]);
 
 
 		// horizontal4
 		obj = GameObject.Find("horizontal4");
-		_txtRevealInTweens[9] = XTween.To(obj, XHash.New.AddPosition(ePosX, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealInTweens[9] = XTween.To(obj, XHash.New.AddPosition(lineInPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 10, exponentialEaseOut).SetLock();
-		_txtRevealOutTweens[5] = XTween.To(obj, XHash.New.AddPosition(ePosY, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealOutTweens[5] = XTween.To(obj, XHash.New.AddPosition(lineOutPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 6, exponentialEaseOutReverse).SetLock();
 		_txtRevealTweens[9] = new TweenNode(_txtRevealInTweens[9], _txtRevealOutTweens[5]);
 
 		// how to play
-		iPosX = 205.0f;
-		iPosY = -1050.0f;
+		txtInPosX = 205.0f;
+		txtOutPosX = -1050.0f;
 		obj = GameObject.Find("txt_how_to");
-		_txtRevealInTweens[10] = XTween.To(obj, XHash.New.AddPosition(iPosX, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealInTweens[10] = XTween.To(obj, XHash.New.AddPosition(txtInPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 11, exponentialEaseOut).SetLock();
-		_txtRevealOutTweens[4] = XTween.To(obj, XHash.New.AddPosition(iPosY, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealOutTweens[4] = XTween.To(obj, XHash.New.AddPosition(txtOutPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 5, exponentialEaseOutReverse).SetLock();
 		_txtRevealTweens[10] = new TweenNode(_txtRevealInTweens[10], _txtRevealOutTweens[4]);
 
 		// horizontal5
 		obj = GameObject.Find("horizontal5");
-		_txtRevealInTweens[11] = XTween.To(obj, XHash.New.AddPosition(ePosX, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealInTweens[11] = XTween.To(obj, XHash.New.AddPosition(lineInPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 12, exponentialEaseOut).SetLock();
-		_txtRevealOutTweens[3] = XTween.To(obj, XHash.New.AddPosition(ePosY, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealOutTweens[3] = XTween.To(obj, XHash.New.AddPosition(lineOutPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 4, exponentialEaseOutReverse).SetLock();
 		_txtRevealTweens[11] = new TweenNode(_txtRevealInTweens[11], _txtRevealOutTweens[3]);
 
 		// prologue
-		iPosX = 265.0f;
-		iPosY = -980.0f;
+		txtInPosX = 265.0f;
+		txtOutPosX = -980.0f;
 		obj = GameObject.Find("txt_prologue");
-		_txtRevealInTweens[12] = XTween.To(obj, XHash.New.AddPosition(iPosX, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealInTweens[12] = XTween.To(obj, XHash.New.AddPosition(txtInPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 13, exponentialEaseOut).SetLock();
-		_txtRevealOutTweens[2] = XTween.To(obj, XHash.New.AddPosition(iPosY, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealOutTweens[2] = XTween.To(obj, XHash.New.AddPosition(txtOutPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 3, exponentialEaseOutReverse).SetLock();
 		_txtRevealTweens[12] = new TweenNode(_txtRevealInTweens[12], _txtRevealOutTweens[2]);
 
 		// horizontal6
 		obj = GameObject.Find("horizontal6");
-		_txtRevealInTweens[13] = XTween.To(obj, XHash.New.AddPosition(ePosX, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealInTweens[13] = XTween.To(obj, XHash.New.AddPosition(lineInPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 14, exponentialEaseOut).SetLock();
-		_txtRevealOutTweens[1] = XTween.To(obj, XHash.New.AddPosition(ePosY, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealOutTweens[1] = XTween.To(obj, XHash.New.AddPosition(lineOutPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 2, exponentialEaseOutReverse).SetLock();
 		_txtRevealTweens[13] = new TweenNode(_txtRevealInTweens[13], _txtRevealOutTweens[1]);
 
 		// epilogue
-		iPosX = 285.0f;
-		iPosY = -960.0f;
+		txtInPosX = 285.0f;
+		txtOutPosX = -960.0f;
 		obj = GameObject.Find("txt_epilogue");
-		_txtRevealInTweens[14] = XTween.To(obj, XHash.New.AddPosition(iPosX, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealInTweens[14] = XTween.To(obj, XHash.New.AddPosition(txtInPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 15, exponentialEaseOut).SetLock();
-		_txtRevealOutTweens[0] = XTween.To(obj, XHash.New.AddPosition(iPosY, obj.GetComponent<RectTransform>().localPosition.y),
+		_txtRevealOutTweens[0] = XTween.To(obj, XHash.New.AddPosition(txtOutPosX, obj.GetComponent<RectTransform>().localPosition.y),
 			_duration - _time * 1, exponentialEaseOutReverse).SetLock();
 		_txtRevealTweens[14] = new TweenNode(_txtRevealInTweens[14], _txtRevealOutTweens[0]);
 		// =====================================
@@ -584,10 +584,10 @@ public class SettingsButton : MonoBehaviour, IPointerClickHandler {
 	/// nothing matches, it does nothing.
 	/// </summary>
 	private void Restart() {
-		var validExtentions = new[] { "exe", "x86", "x86_64", "app" };
+		var validExtensions = new[] { "exe", "x86", "x86_64", "app" };
 		var dir = Application.dataPath + "/..";
 		foreach (var file in Directory.GetFiles(dir)) {
-			foreach (var ext in validExtentions) {
+			foreach (var ext in validExtensions) {
 				if (file.ToLower().EndsWith("." + ext)) {
 					Process.Start(file);
 					Application.Quit();
@@ -598,8 +598,8 @@ public class SettingsButton : MonoBehaviour, IPointerClickHandler {
 	}
 
 	private void ShowPrologue() {
-		GameObject epilogue = GameObject.Find("PrologueCanvas");
-		epilogue.GetComponent<Epilogue>().Show();
+		GameObject prologue = GameObject.Find("PrologueCanvas");
+		prologue.GetComponent<Epilogue>().Show();
 	}
 
 	private void ShowEpilogue() {

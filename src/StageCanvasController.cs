@@ -84,13 +84,13 @@ public class StageCanvasController : MonoBehaviour
         // Taller screens keep the full 0.835 scale, while a 16:9 screen drops it to 0.73.
         defaultScale = NumberUtils.LerpRange(parentCanvasRatio, 2.0555556f, 1.7777778f, 0.835f, 0.73f);
 
-        var scrollVieHeight = 1200;
+        var scrollViewHeight = 1200;
         // 1200 units at a ratio of 2.0556, falling to 1000 at 1.6667; the result is truncated to
         // an int.
-        scrollVieHeight = (int) NumberUtils.LerpRange(parentCanvasRatio, 2.0555556f, 1.6666666f, 1200f, 1000f);
+        scrollViewHeight = (int) NumberUtils.LerpRange(parentCanvasRatio, 2.0555556f, 1.6666666f, 1200f, 1000f);
 
         var scrollView = transform.Find("StageScrollView").GetComponent<RectTransform>();
-        scrollView.SetHeight(scrollVieHeight);
+        scrollView.SetHeight(scrollViewHeight);
 
         // On first launch the bundled sprites become the default thumbnails and are written as
         // PNGs for both modes, so later launches and mode switches can read them from disk.

@@ -10,7 +10,7 @@ public class StageModeButton : MonoBehaviour, IPointerClickHandler
     public void OnPointerClick(PointerEventData eventData)
     {
         GameObject stageButtonObj = GameObject.Find("StageModeButtonHandler");
-        var stageBuutonHandler = stageButtonObj.GetComponentInParent<StageModeButtonHandler>();
-        stageBuutonHandler.SwitchMode();
+        var stageButtonHandler = stageButtonObj.GetComponentInParent<StageModeButtonHandler>();
+        stageButtonHandler.SwitchMode();
     }
 }
