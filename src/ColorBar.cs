@@ -99,11 +99,11 @@ public class ColorBar : MonoBehaviour, IEventReceiver<ColorChangeEvent>, IPointe
 
         if (pos.x > canvasRectTransform.GetWidth() + thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f))
         {
-            tempPos.x = canvasRectTransform.GetWidth() + (float)(thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f));
+            tempPos.x = canvasRectTransform.GetWidth() + thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f);
         }
         else if (pos.x < thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f))
         {
-            tempPos.x = (float)(thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f));
+            tempPos.x = thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f);
         }
         // Only x follows the pointer; the thumb keeps the bar's world y.
         Vector2 thumbPos = transform.position;
@@ -115,7 +115,7 @@ public class ColorBar : MonoBehaviour, IEventReceiver<ColorChangeEvent>, IPointe
             {
                 // The lower bound is 0.0000001 rather than 0, and the stored value is floored at
                 // the same amount, so a channel is never exactly 0.
-                float hueValue = (float)NumberUtils.LerpRange(tempPos.x, 0 + (float)(thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f)), canvasRectTransform.GetWidth() + (float)(thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f)), 0.0000001, 360);
+                float hueValue = (float)NumberUtils.LerpRange(tempPos.x, 0 + thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f), canvasRectTransform.GetWidth() + thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f), 0.0000001, 360);
                 // AppContext holds hue in 0..1 while the text box shows degrees; for example 180
                 // degrees is stored as 0.5.
                 AppContext.currentH = Mathf.Max(0.0000001f, hueValue / 360f);
@@ -123,13 +123,13 @@ public class ColorBar : MonoBehaviour, IEventReceiver<ColorChangeEvent>, IPointe
             }
             else if (index == 1)
             {
-                float saturationValue = (float)NumberUtils.LerpRange(tempPos.x, 0 + (float)(thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f)), canvasRectTransform.GetWidth() + (float)(thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f)), 0.0000001, 100);
+                float saturationValue = (float)NumberUtils.LerpRange(tempPos.x, 0 + thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f), canvasRectTransform.GetWidth() + thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f), 0.0000001, 100);
                 AppContext.currentS = Mathf.Max(0.0000001f, saturationValue / 100f);
                 txtField.text = string.Empty + Math.Floor(saturationValue);
             }
             else
             {
-                float brightnessValue = (float)NumberUtils.LerpRange(tempPos.x, 0 + (float)(thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f)), canvasRectTransform.GetWidth() + (float)(thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f)), 0.0000001, 100);
+                float brightnessValue = (float)NumberUtils.LerpRange(tempPos.x, 0 + thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f), canvasRectTransform.GetWidth() + thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f), 0.0000001, 100);
                 AppContext.currentV = Mathf.Max(0.0000001f, brightnessValue / 100f);
                 txtField.text = string.Empty + Math.Floor(brightnessValue);
             }
@@ -138,7 +138,7 @@ public class ColorBar : MonoBehaviour, IEventReceiver<ColorChangeEvent>, IPointe
         {
             // Outside HSV mode only the text is updated, on a 0..255 scale; the AppContext colour
             // and the event below still come from the stored HSV values.
-            txtField.text = string.Empty + Math.Floor(NumberUtils.LerpRange(tempPos.x, 0 + (float)(thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f)), (canvasRectTransform.GetWidth() + (float)(thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f))), 0.0000001f, 255));
+            txtField.text = string.Empty + Math.Floor(NumberUtils.LerpRange(tempPos.x, 0 + thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f), (canvasRectTransform.GetWidth() + thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f)), 0.0000001f, 255));
         }
         Debug.Log("index: " + index);
         // The event carries all three channels, so listeners for the other sliders can sync their

@@ -37,11 +37,11 @@ public class ColorBarThumbContainer : MonoBehaviour, IPointerDownHandler, IBegin
         Vector2 tempPos = new Vector2(pos.x, pos.y);
         if (pos.x > canvasRectTransform.GetWidth() + thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f))
         {
-            tempPos.x = canvasRectTransform.GetWidth() + (float)(thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f));
+            tempPos.x = canvasRectTransform.GetWidth() + thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f);
         }
         else if (pos.x < thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f))
         {
-            tempPos.x = (float)(thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f));
+            tempPos.x = thumbObject.GetComponent<RectTransform>().pivot.x * (thumbObject.GetComponent<RectTransform>().GetWidth() * 0.5f);
         }
 
         Vector2 thumbPos = transform.position;

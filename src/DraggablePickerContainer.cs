@@ -13,22 +13,22 @@ public class DraggablePickerContainer : MonoBehaviour, IPointerDownHandler, IBeg
 
     public void OnBeginDrag(PointerEventData eventData)
     {
-        CalculatePosition((Vector2)transform.worldToLocalMatrix.MultiplyPoint(eventData.position));
+        CalculatePosition(transform.worldToLocalMatrix.MultiplyPoint(eventData.position));
     }
 
     public void OnDrag(PointerEventData eventData)
     {
-        CalculatePosition((Vector2)transform.worldToLocalMatrix.MultiplyPoint(eventData.position));
+        CalculatePosition(transform.worldToLocalMatrix.MultiplyPoint(eventData.position));
     }
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        CalculatePosition((Vector2)transform.worldToLocalMatrix.MultiplyPoint(eventData.position));
+        CalculatePosition(transform.worldToLocalMatrix.MultiplyPoint(eventData.position));
     }
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        CalculatePosition((Vector2)transform.worldToLocalMatrix.MultiplyPoint(eventData.position));
+        CalculatePosition(transform.worldToLocalMatrix.MultiplyPoint(eventData.position));
     }
 
     /// <summary>

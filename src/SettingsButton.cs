@@ -432,7 +432,7 @@ public class SettingsButton : MonoBehaviour, IPointerClickHandler {
 							} else {
 								if (bytes.Length > 0) {
 									string jsonStr = Encoding.UTF8.GetString(bytes);
-									GameDataType.GameData gameData = GameDataType.GameData.FromJson(jsonStr.ToString());
+									GameDataType.GameData gameData = GameDataType.GameData.FromJson(jsonStr);
 									// The flag is set on the downloaded data and written to the
 									// local file before LoadGameData runs.
 									gameData.IsLoadCloudData = true;
@@ -488,7 +488,7 @@ public class SettingsButton : MonoBehaviour, IPointerClickHandler {
 
 			// Progress covers both passes: with 10 games the total is 20 steps, so this pass goes
 			// from 0/20 up to 9/20.
-			_alert.Progress((float)_loadingCount / (float)(GameHelper.gameData.Games.Length * 2));
+			_alert.Progress((float)_loadingCount / (GameHelper.gameData.Games.Length * 2));
 
 			string path = game.Asset.Coloring.File;
 			SVGAsset asset = Resources.Load<SVGAsset>(path);
@@ -541,7 +541,7 @@ public class SettingsButton : MonoBehaviour, IPointerClickHandler {
 
 			// The size given here is a starting value; LoadImage resizes the texture to the PNG's
 			// own dimensions.
-			Texture2D texture = new Texture2D((int)gameData.ThumbnailSize.Width, (int)gameData.ThumbnailSize.Height, TextureFormat.RGBA32, false);
+			Texture2D texture = new Texture2D(gameData.ThumbnailSize.Width, gameData.ThumbnailSize.Height, TextureFormat.RGBA32, false);
 			texture.LoadImage(byteArray);
 
 			Sprite sprite = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.zero, 1f);
@@ -555,7 +555,7 @@ public class SettingsButton : MonoBehaviour, IPointerClickHandler {
 			_loadingCount++;
 
 			// This pass moves progress from the halfway point up to 1.0.
-			_alert.Progress((float)_loadingCount / (float)(GameHelper.gameData.Games.Length * 2));
+			_alert.Progress((float)_loadingCount / (GameHelper.gameData.Games.Length * 2));
 
 			yield return null;
 		}
@@ -900,7 +900,7 @@ public class SettingsButton : MonoBehaviour, IPointerClickHandler {
 
 	private void SaveThumbnailImageSync(SVGRenderer renderer, string mode, int idx, string path) {
 		SVGHelper.InitLayers(renderer, mode, idx);
-		Texture2D thumbnail = GetCanvasImage(renderer, (float)GameHelper.gameData.ThumbnailSize.Width / (float)AppContext.SVG_SIZE);
+		Texture2D thumbnail = GetCanvasImage(renderer, (float)GameHelper.gameData.ThumbnailSize.Width / AppContext.SVG_SIZE);
 		byte[] bytes = thumbnail.EncodeToPNG();
 		System.IO.File.WriteAllBytes(path + ".png", bytes);
 		bytes = null;

@@ -112,7 +112,7 @@ public class StageCanvasController : MonoBehaviour
             var i = 0;
             var prefab = (GameObject)Resources.Load(@"StageImage");
             while (iter.MoveNext()) {
-                GameObject gameObject = (GameObject) Instantiate(prefab, content.transform, false);
+                GameObject gameObject = Instantiate(prefab, content.transform, false);
                 Image img = gameObject.GetComponent<Image>();
                 gameObject.GetComponent<StageImageButton>().index = i;
 
@@ -161,7 +161,7 @@ public class StageCanvasController : MonoBehaviour
             // Thumbnails already in memory are reused without reading from disk.
             if (AppContext.thumbnails != null) {
                 for (var i = 0; i < AppContext.thumbnails.Length; i++) {
-                    GameObject gameObject = (GameObject) Instantiate(prefab, content.transform, false);
+                    GameObject gameObject = Instantiate(prefab, content.transform, false);
                     Image img = gameObject.GetComponent<Image>();
                     gameObject.GetComponent<StageImageButton>().index = i;
                     img.sprite = AppContext.thumbnails[i];
@@ -196,13 +196,13 @@ public class StageCanvasController : MonoBehaviour
                     var byteArray = File.ReadAllBytes(path);
                     // LoadImage resizes the texture to the PNG's own size, so these dimensions are
                     // only initial values.
-                    Texture2D texture = new Texture2D((int)GameHelper.gameData.ThumbnailSize.Width, (int)GameHelper.gameData.ThumbnailSize.Height, TextureFormat.ARGB32, false);
+                    Texture2D texture = new Texture2D(GameHelper.gameData.ThumbnailSize.Width, GameHelper.gameData.ThumbnailSize.Height, TextureFormat.ARGB32, false);
                     texture.LoadImage(byteArray);
 
                     var sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero, 1f);
                     AppContext.thumbnails[i] = sprite;    // 전역변수에 할당
 
-                    GameObject gameObject = (GameObject) Instantiate(prefab, content.transform, false);
+                    GameObject gameObject = Instantiate(prefab, content.transform, false);
                     Image img = gameObject.GetComponent<Image>();
                     gameObject.GetComponent<StageImageButton>().index = i;
                     img.sprite = sprite;
@@ -283,7 +283,7 @@ public class StageCanvasController : MonoBehaviour
             }
                     
             var byteArray = File.ReadAllBytes(path);
-            Texture2D texture = new Texture2D((int)GameHelper.gameData.ThumbnailSize.Width, (int)GameHelper.gameData.ThumbnailSize.Height, TextureFormat.ARGB32, false);
+            Texture2D texture = new Texture2D(GameHelper.gameData.ThumbnailSize.Width, GameHelper.gameData.ThumbnailSize.Height, TextureFormat.ARGB32, false);
             texture.LoadImage(byteArray);
 
             var sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero, 1f);
@@ -310,7 +310,7 @@ public class StageCanvasController : MonoBehaviour
                     path = dir + "/" + GameHelper.gameData.ThumbnailName.Custom + "_" + i + ".png";
                 }
                 byteArray = File.ReadAllBytes(path);
-                texture = new Texture2D((int)GameHelper.gameData.ThumbnailSize.Width, (int)GameHelper.gameData.ThumbnailSize.Height, TextureFormat.ARGB32, false);
+                texture = new Texture2D(GameHelper.gameData.ThumbnailSize.Width, GameHelper.gameData.ThumbnailSize.Height, TextureFormat.ARGB32, false);
                 texture.LoadImage(byteArray);
 
                 sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero, 1f);
@@ -353,7 +353,7 @@ public class StageCanvasController : MonoBehaviour
                 path = dir + "/" + GameHelper.gameData.ThumbnailName.Custom + "_" + i + ".png";
             }
             var byteArray = File.ReadAllBytes(path);
-            Texture2D texture = new Texture2D((int)GameHelper.gameData.ThumbnailSize.Width, (int)GameHelper.gameData.ThumbnailSize.Height, TextureFormat.ARGB32, false);
+            Texture2D texture = new Texture2D(GameHelper.gameData.ThumbnailSize.Width, GameHelper.gameData.ThumbnailSize.Height, TextureFormat.ARGB32, false);
             texture.LoadImage(byteArray);
 
             var sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero, 1f);
