@@ -243,8 +243,7 @@ public class ColorBar : MonoBehaviour, IEventReceiver<ColorChangeEvent>, IPointe
             if (index == 0 && h != -1)
             {
                 Vector2 tempPos = new Vector2(0, 0);
-                float tempX = NumberUtils.LerpRange(h, 0, 1, 0, canvasRectTransform.GetWidth());
-                tempPos.x = tempX;
+                tempPos.x = NumberUtils.LerpRange(h, 0, 1, 0, canvasRectTransform.GetWidth());
                 Vector2 thumbPos = transform.position;
                 thumbPos.x = transform.TransformPoint(tempPos).x;
                 thumbObject.transform.position = thumbPos;
@@ -254,8 +253,7 @@ public class ColorBar : MonoBehaviour, IEventReceiver<ColorChangeEvent>, IPointe
             else if (index == 1 && s != -1)
             {
                 Vector2 tempPos = new Vector2(0, 0);
-                float tempX = NumberUtils.LerpRange(s, 0, 1, 0, canvasRectTransform.GetWidth());
-                tempPos.x = tempX;
+                tempPos.x = NumberUtils.LerpRange(s, 0, 1, 0, canvasRectTransform.GetWidth());
                 Vector2 thumbPos = transform.position;
                 thumbPos.x = transform.TransformPoint(tempPos).x;
                 thumbObject.transform.position = thumbPos;
@@ -264,8 +262,7 @@ public class ColorBar : MonoBehaviour, IEventReceiver<ColorChangeEvent>, IPointe
             else if (index == 2 && v != -1)
             {
                 Vector2 tempPos = new Vector2(0, 0);
-                float tempX = NumberUtils.LerpRange(v, 0, 1, 0, canvasRectTransform.GetWidth());
-                tempPos.x = tempX;
+                tempPos.x = NumberUtils.LerpRange(v, 0, 1, 0, canvasRectTransform.GetWidth());
                 Vector2 thumbPos = transform.position;
                 thumbPos.x = transform.TransformPoint(tempPos).x;
                 thumbObject.transform.position = thumbPos;

@@ -223,7 +223,6 @@ public class ColorPickerController : MonoBehaviour, IEventReceiver<ColorChangeEv
         float h = hValue / 360f;
         float s = sValue / 100f;
         float v = vValue / 100f;
-        var col = Color.HSVToRGB(h, s, v);
         var hbar = GameObject.Find("PickerHBar").GetComponent<DraggableHbarContainer>();
         hbar.CalculatePosition(h);
             
