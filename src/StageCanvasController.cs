@@ -80,9 +80,9 @@ public class StageCanvasController : MonoBehaviour
         var parentCanvasRatio = (1f * height) / width;
 
         var orgDefaultScale = 0.835f;
-        var defaultScale = 0.835f;
+        var defaultScale = orgDefaultScale;
         // Taller screens keep the full 0.835 scale, while a 16:9 screen drops it to 0.73.
-        defaultScale = NumberUtils.LerpRange(parentCanvasRatio, 2.0555556f, 1.7777778f, 0.835f, 0.73f);
+        defaultScale = NumberUtils.LerpRange(parentCanvasRatio, 2.0555556f, 1.7777778f, orgDefaultScale, 0.73f);
 
         var scrollViewHeight = 1200;
         // 1200 units at a ratio of 2.0556, falling to 1000 at 1.6667; the result is truncated to
